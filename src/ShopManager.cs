@@ -136,6 +136,7 @@ public class ShopManager : MonoBehaviour {
                 trases[i].IsOpen(true);
             else
                 trases[i].IsOpen(false);
+            trases[i].IsBuy(PlayerPrefs.GetInt("levelOpened_" + i) == 1);
         }
         // HasKey rather than value 1: any stored value counts as owned here, while Update requires
         // exactly 1.

@@ -80,14 +80,22 @@ namespace UnityEngine
             obj.destroyed = true;
             if (obj is Component component)
                 component.gameObject.components.Remove(component);
-            if (!(obj is GameObject gameObject))
-                return;
+            if (obj is GameObject gameObject)
+            {
+                gameObject.transform.SetParent(null);
+                Remove(gameObject);
+            }
+        }
+
+        // The destroyed hierarchy stays whole for the references that outlive it.
+        static void Remove(GameObject gameObject)
+        {
+            gameObject.destroyed = true;
             GameObject.scene.Remove(gameObject);
-            gameObject.transform.SetParent(null);
-            foreach (var c in gameObject.components)
-                c.destroyed = true;
-            foreach (var child in gameObject.transform.children.ToList())
-                Destroy(child.gameObject);
+            foreach (var component in gameObject.components)
+                component.destroyed = true;
+            foreach (var child in gameObject.transform.children)
+                Remove(child.gameObject);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -281,7 +289,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int buildIndex)
         {
-            foreach (var gameObject in GameObject.scene.ToList())
+            foreach (var gameObject in GameObject.scene.Where(g => g.transform.parent == null).ToList())
                 Object.Destroy(gameObject);
             loader(buildIndex);
         }
