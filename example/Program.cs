@@ -106,7 +106,7 @@ public static class Program
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    static T Get<T>(object target, string field)
+    public static T Get<T>(object target, string field)
     {
         return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
@@ -239,7 +239,7 @@ public static class Program
         Console.WriteLine($"  no-money window {Shown(shop.noMoney)}");
     }
 
-    static int Pips(Transform group)
+    public static int Pips(Transform group)
     {
         return Enumerable.Range(0, group.childCount).Count(i => group.GetChild(i).gameObject.activeSelf);
     }
