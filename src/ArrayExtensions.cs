@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public static class ArrayExtensions
@@ -24,10 +25,9 @@ public static class ArrayExtensions
             if (count < array.Length)
             {
                 T newObject = array.RandomItem();
-                // Unfilled slots hold default(T), so with value types a legitimately drawn default
-                // value is treated as already taken. Duplicate entries in the source can also loop
-                // forever.
-                while (result.Contains(newObject))
+                // Only the slots filled so far count as taken. Duplicate entries in the source can
+                // loop forever.
+                while (result.Take(i).ToArray().Contains(newObject))
                     newObject = array.RandomItem();
                 result[i] = newObject;
             }
@@ -53,7 +53,7 @@ public static class ArrayExtensions
                 T newObject = array.RandomItem();
                 if (!canRepeat)
                 {
-                    while (result.Contains(newObject))
+                    while (result.Take(i).ToArray().Contains(newObject))
                         newObject = array.RandomItem();
                 }
                 result[i] = newObject;

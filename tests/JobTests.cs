@@ -262,6 +262,8 @@ public class JobTests
         Assert.Contains(items.RandomItem(), items);
         Assert.Equal(2, items.RandomArray(2).Distinct().Count());
         Assert.Equal(6, items.RandomArray(6).Length);
+        Assert.Contains(0, Enumerable.Range(0, 50).SelectMany(i => new[] { 0, 1, 2, 3 }.RandomArray(2)));
+        Assert.Contains(0, Enumerable.Range(0, 50).SelectMany(i => new[] { 0, 1 }.RandomArray(1, false)));
         Assert.False(new[] { null, "a" }.Contains(null));
         Assert.True(new[] { null, "a" }.Contains("a"));
         var root = new GameObject("root").transform;
