@@ -241,7 +241,7 @@ public static class Program
 
     public static int Pips(Transform group)
     {
-        return Enumerable.Range(0, group.childCount).Count(i => group.GetChild(i).gameObject.activeSelf);
+        return group.Childs().Count(c => c.gameObject.activeSelf);
     }
 
     static void RunRace(Track track)
@@ -253,7 +253,7 @@ public static class Program
         for (int i = 0; i < 30; i++)
             Time.RunFrame();
         Console.WriteLine($"  camera after {camera.position}, checkpoints {track.totalCheckPoint}, place markers shown {Object.FindObjectsOfType<WP>().SelectMany(p => p.childPosition).Count(p => p.GetComponent<MeshRenderer>().enabled)}");
-        foreach (Transform prop in Enumerable.Range(0, track.probsParrent.childCount).Select(track.probsParrent.GetChild))
+        foreach (var prop in track.probsParrent.Childs())
             Console.WriteLine($"  {prop.gameObject.name} at {prop.position}");
         foreach (var point in Object.FindObjectsOfType<WP>())
             point.gameObject.SendMessage("OnDrawGizmos");

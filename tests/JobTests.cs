@@ -189,10 +189,8 @@ public class JobTests
         Assert.Equal("(0, 1, 9)", track.startPosition[0].position.ToString());
         Assert.Equal(1, track.totalCheckPoint);
         Assert.All(Object.FindObjectsOfType<WP>().SelectMany(p => p.childPosition), p => Assert.False(p.GetComponent<MeshRenderer>().enabled));
-        Assert.Contains(Props(track), p => p.gameObject.name == "barier");
+        Assert.Contains(track.probsParrent.Childs(), p => p.gameObject.name == "barier");
     }
-
-    static Transform[] Props(Track track) { return Enumerable.Range(0, track.probsParrent.childCount).Select(track.probsParrent.GetChild).ToArray(); }
 
     [Fact]
     public void WithoutBarriersPropsStandOnHiddenWaypointsAtTheirHeights()
@@ -202,9 +200,9 @@ public class JobTests
         UnityEngine.Random.InitState(1);
         var track = Race(1);
         var places = Object.FindObjectsOfType<WP>().Where(p => !p.visibleforPlayer).SelectMany(p => p.childPosition).Select(p => (p.position.x, p.position.z)).ToList();
-        Assert.NotEmpty(Props(track));
-        Assert.All(Props(track), p => Assert.Contains((p.position.x, p.position.z), places));
-        Assert.All(Props(track), p => Assert.Equal(0.36f, p.position.y));
+        Assert.NotEmpty(track.probsParrent.Childs());
+        Assert.All(track.probsParrent.Childs(), p => Assert.Contains((p.position.x, p.position.z), places));
+        Assert.All(track.probsParrent.Childs(), p => Assert.Equal(0.36f, p.position.y));
     }
 
     [Fact]
