@@ -13,8 +13,8 @@ public static class ArrayExtensions
     }
 
     /// <summary>
-    /// Picks count items. When count is smaller than the array they are distinct by Equals;
-    /// otherwise repeats are allowed, since distinct picks could run out.
+    /// Picks count items. When count is smaller than the number of distinct items they are
+    /// distinct by Equals; otherwise repeats are allowed, since distinct picks could run out.
     /// </summary>
     public static T[] RandomArray<T>(this T[] array , int count)
     {
@@ -22,11 +22,10 @@ public static class ArrayExtensions
         T[] result = new T[count];
         for (int i = 0; i < count; i++)
         {
-            if (count < array.Length)
+            if (count < array.Distinct().Count())
             {
                 T newObject = array.RandomItem();
-                // Only the slots filled so far count as taken. Duplicate entries in the source can
-                // loop forever.
+                // Only the slots filled so far count as taken.
                 while (result.Take(i).ToArray().Contains(newObject))
                     newObject = array.RandomItem();
                 result[i] = newObject;
@@ -48,7 +47,7 @@ public static class ArrayExtensions
         T[] result = new T[count];
         for(int i = 0; i < count; i++)
         {
-            if (count < array.Length)
+            if (count < array.Distinct().Count())
             {
                 T newObject = array.RandomItem();
                 if (!canRepeat)

@@ -108,8 +108,8 @@ public class ShopManager : MonoBehaviour {
         }
         else
             selectedmaterial = 0;
-        // Stores the requested index even when it was not bought or not applied.
-        PlayerPrefs.SetInt("material", i);
+        // Stores the skin actually selected, not a requested one that was not bought or applied.
+        PlayerPrefs.SetInt("material", selectedmaterial);
 
     }
 

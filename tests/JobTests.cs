@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -127,7 +128,7 @@ public class JobTests
         shop.SetMaterial(1);
         shop.SetMaterial(2);
         Time.RunFrame();
-        Assert.Equal((1, false, true, true), (shop.selectedmaterial, shop.Locks[0].activeSelf, shop.Locks[1].activeSelf, shop.noMoney.activeSelf));
+        Assert.Equal((1, false, true, true, 1), (shop.selectedmaterial, shop.Locks[0].activeSelf, shop.Locks[1].activeSelf, shop.noMoney.activeSelf, PlayerPrefs.GetInt("material")));
         Assert.Equal(Color.cyan, shop.MatButtons[1].GetComponent<Image>().color);
         Assert.Equal(Color.white, shop.MatButtons[0].GetComponent<Image>().color);
         var skins = shop.HelicopterPictures[0].GetComponent<SkinChanging>();
@@ -138,7 +139,7 @@ public class JobTests
         Assert.Equal((1, 0), (shop.selectedmaterial, PlayerPrefs.GetInt("money")));
         shop.BTN_ChangeHelicopter(1);
         shop.SetMaterial(3);
-        Assert.Equal(0, shop.selectedmaterial);
+        Assert.Equal((0, 0), (shop.selectedmaterial, PlayerPrefs.GetInt("material")));
     }
 
     [Fact]
@@ -262,6 +263,8 @@ public class JobTests
         Assert.Equal(6, items.RandomArray(6).Length);
         Assert.Contains(0, Enumerable.Range(0, 50).SelectMany(i => new[] { 0, 1, 2, 3 }.RandomArray(2)));
         Assert.Contains(0, Enumerable.Range(0, 50).SelectMany(i => new[] { 0, 1 }.RandomArray(1, false)));
+        var repeated = new[] { "a", "a", "a" };
+        Assert.True(Task.WaitAll(new Task[] { Task.Run(() => repeated.RandomArray(2)), Task.Run(() => repeated.RandomArray(2, false)) }, 2000));
         Assert.False(new[] { null, "a" }.Contains(null));
         Assert.True(new[] { null, "a" }.Contains("a"));
         var root = new GameObject("root").transform;
