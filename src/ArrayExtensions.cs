@@ -20,9 +20,10 @@ public static class ArrayExtensions
     {
 
         T[] result = new T[count];
+        int distinctCount = array.Distinct().Count();
         for (int i = 0; i < count; i++)
         {
-            if (count < array.Distinct().Count())
+            if (count < distinctCount)
             {
                 T newObject = array.RandomItem();
                 // Only the slots filled so far count as taken.
@@ -45,9 +46,10 @@ public static class ArrayExtensions
     {
      
         T[] result = new T[count];
+        int distinctCount = array.Distinct().Count();
         for(int i = 0; i < count; i++)
         {
-            if (count < array.Distinct().Count())
+            if (count < distinctCount)
             {
                 T newObject = array.RandomItem();
                 if (!canRepeat)
