@@ -33,7 +33,7 @@ public class ShopManager : MonoBehaviour {
     /// UpgradeCostStat[i, 3] = 450 to raise to 4. Eight columns mean level 8 has no next price.
     /// </summary>
     readonly int[,] UpgradeCostStat = { { 150, 250, 350, 450, 550, 650, 750, 850 }, { 150, 250, 350, 450, 550, 650, 750, 850 }, { 150, 250, 350, 450, 550, 650, 750, 850 }, { 150, 250, 350, 450, 550, 650, 750, 850 }, { 150, 250, 350, 450, 550, 650, 750, 850 } };
-    int i;
+    int defaultMaterial;
     public int[]MatCost;
     public int[] MatSelected;
     public GameObject[] UpgradeButtons;
@@ -79,10 +79,10 @@ public class ShopManager : MonoBehaviour {
     public void SetMaterial(int i)
     {
         // Ownership flag for skin i on this vehicle; 0 when never bought.
-        int MatMoney = PlayerPrefs.GetInt("selectedanimal" + selectedanimal + " " + i);
+        int matBought = PlayerPrefs.GetInt("selectedanimal" + selectedanimal + " " + i);
         if (PlayerPrefs.GetInt("helicopterbought_" + selectedanimal) == 1)
         {
-            if (MatMoney == 0 && i != 0)
+            if (matBought == 0 && i != 0)
             {
                 // Buy already deducted and saved the coins, so the money re-read below writes the
                 // same value back.
@@ -168,25 +168,25 @@ public class ShopManager : MonoBehaviour {
         // least as long as Bars.
         for (int i = 0; i < Bars.Length; i++)
         {
-            int ind = PlayerPrefs.GetInt("upgrade_" + selectedanimal + "_" + i);
-            int indmax = PlayerPrefs.GetInt("upgrademax_" + selectedanimal + "_" + i);
+            int level = PlayerPrefs.GetInt("upgrade_" + selectedanimal + "_" + i);
+            int maxLevel = PlayerPrefs.GetInt("upgrademax_" + selectedanimal + "_" + i);
             if (LevelGroups[i] != null)
                 for(int j=0; j<LevelGroups[i].childCount; j++)
                 {
                     // Shows one pip per bought level: with level 3, children 0 to 2 are visible.
-                    LevelGroups[i].GetChild(j).gameObject.SetActive(j<ind);
+                    LevelGroups[i].GetChild(j).gameObject.SetActive(j<level);
                 }
             if (MaxGroups[i] != null)
                 for (int j = 0; j < MaxGroups[i].childCount; j++)
                 {
-                    MaxGroups[i].GetChild(j).gameObject.SetActive(j < indmax);
+                    MaxGroups[i].GetChild(j).gameObject.SetActive(j < maxLevel);
                 }
 
             // Level 8 is past the last column of UpgradeCostStat, so no price is shown.
-            if (ind < 8)
+            if (level < 8)
             {
                 UpgradeCostTexts[i].gameObject.SetActive(true);
-                UpgradeCostTexts[i].text = (UpgradeCostStat[i, ind]).ToString();
+                UpgradeCostTexts[i].text = UpgradeCostStat[i, level].ToString();
             }
             else
             {
@@ -195,7 +195,7 @@ public class ShopManager : MonoBehaviour {
 
             // This overrides the check above: the price hides at the cap and otherwise shows, even
             // at level 8 if the cap is higher.
-            if (ind == indmax)
+            if (level == maxLevel)
             {
                 UpgradeCostTexts[i].gameObject.SetActive(false);
             }
@@ -407,8 +407,8 @@ public class ShopManager : MonoBehaviour {
     public void BTN_ChangeHelicopter(int next)
     {
         selectedanimal+=next;
-        // Passes the class field i, not a parameter, to SetMaterial.
-        SetMaterial(i);
+        // Passes defaultMaterial, which is never assigned and so stays skin 0, to SetMaterial.
+        SetMaterial(defaultMaterial);
         PlayerPrefs.SetInt("material", 0);
         PlayerPrefs.SetInt("selectedanimal", selectedanimal);
         
@@ -420,12 +420,12 @@ public class ShopManager : MonoBehaviour {
     /// </summary>
     public void BTN_BuyUpgrade(int index)
     {
-        string txt = "upgrade_" + selectedanimal + "_" + index ;
-        int ind = PlayerPrefs.GetInt(txt);
+        string key = "upgrade_" + selectedanimal + "_" + index ;
+        int level = PlayerPrefs.GetInt(key);
        
-        if (Buy(UpgradeCostStat[index,ind]))
+        if (Buy(UpgradeCostStat[index,level]))
         {
-            PlayerPrefs.SetInt(txt, ind + 1);
+            PlayerPrefs.SetInt(key, level + 1);
             int upgradeType = 1;  //1 - спидфан , 2 - блейд, 3 - быстрые полеты
             if (index == 0)
             {
@@ -440,7 +440,7 @@ public class ShopManager : MonoBehaviour {
                 upgradeType = 3;
             }
             // Reports progress as a fraction of eight levels: reaching level 4 sends 0.5.
-            AnalyticsWizard.Instance.BuyUpgrade(1, upgradeType, (ind + 1f) / 8f);
+            AnalyticsWizard.Instance.BuyUpgrade(1, upgradeType, (level + 1f) / 8f);
             PlayerPrefs.SetInt("money", money);
             ADS_Manager.Instance.Show("upgrade");
         }
