@@ -228,17 +228,17 @@ public class ShopManager : MonoBehaviour {
     {
         for (int i = 0; i < UpgradeButtons.Length; i++)
         {
-            Maxupdates[i].GetComponentInChildren<UnityEngine.UI.Text>().text = string.Empty;
+            Maxupdates[i].GetComponentInChildren<Text>().text = string.Empty;
             UpgradeButtons[i].SetActive(false);
-            Maxupdates[i].GetComponentInChildren<UnityEngine.UI.Text>().gameObject.SetActive(false);
+            Maxupdates[i].GetComponentInChildren<Text>().gameObject.SetActive(false);
             if (owned)
             {
-                Maxupdates[i].GetComponentInChildren<UnityEngine.UI.Text>().gameObject.SetActive(true);
+                Maxupdates[i].GetComponentInChildren<Text>().gameObject.SetActive(true);
                 if (PlayerPrefs.GetInt("upgrade_" + selectedanimal + "_" + i) < PlayerPrefs.GetInt("upgrademax_" + selectedanimal + "_" + i))
                     UpgradeButtons[i].SetActive(true);
                 else
                 {
-                    Maxupdates[i].GetComponentInChildren<UnityEngine.UI.Text>().text = "MAX";
+                    Maxupdates[i].GetComponentInChildren<Text>().text = "MAX";
                 }
 
             }
@@ -448,7 +448,6 @@ public class ShopManager : MonoBehaviour {
     }
     private void UpdateStars()
     {
-        int ended = PlayerPrefs.GetInt("LevelEnded", -1);
         for (int i = 0; i < trases.Length; i++)
         {
             trases[i].OpenStar(PlayerPrefs.GetInt("levelStars" + i,-1));
@@ -475,7 +474,6 @@ public class ShopManager : MonoBehaviour {
     }
     public void BTN_BuyHelicopter()
     {
-        string txt = "helicopterbought_" + selectedanimal;
         // Ads after a vehicle purchase are skipped the first time and shown on later purchases,
         // tracked by ADS_buyitem.
         if (Buy(HelicoptersCost[selectedanimal]))
