@@ -36,22 +36,22 @@ public class Track : MonoBehaviour {
 			wPoints = wPoints.Where (p => !p.visibleforPlayer).ToArray ();
 			foreach (var item in wPoints)
 			{
-				foreach (var posis in item.childPosition)
+				foreach (var point in item.childPosition)
 				{
-					// Integer Range excludes 100, so z is 0..99: 61..99 barrier, 31..49 speed-up,
+					// Integer Range excludes 100, so roll is 0..99: 61..99 barrier, 31..49 speed-up,
 					// 11..30 and 50..60 speed-down, 0..10 nothing.
-					var z = Random.Range (0,100);
-					if (z > 60) {
+					var roll = Random.Range (0,100);
+					if (roll > 60) {
 						// With barriers disabled, 61..99 places nothing and does not fall through.
 						if (GeneralController.Instance.trackEnableBarier) {
-							Instantiate (PrefabManager.Instance.barier, posis.position.XZ(new Vector3(0,0.82F,0)), posis.rotation,probsParrent);
+							Instantiate (PrefabManager.Instance.barier, point.position.XZ(new Vector3(0,0.82F,0)), point.rotation,probsParrent);
 						}
 					}
-					else if (z > 30 && z < 50) {
-						Instantiate (PrefabManager.Instance.speedUp, posis.position.XZ(new Vector3(0,0.36F,0)), posis.rotation,probsParrent);
+					else if (roll > 30 && roll < 50) {
+						Instantiate (PrefabManager.Instance.speedUp, point.position.XZ(new Vector3(0,0.36F,0)), point.rotation,probsParrent);
 					}
-					else if (z > 10) {
-						Instantiate (PrefabManager.Instance.speedDown, posis.position.XZ(new Vector3(0,0.36F,0)), posis.rotation,probsParrent);
+					else if (roll > 10) {
+						Instantiate (PrefabManager.Instance.speedDown, point.position.XZ(new Vector3(0,0.36F,0)), point.rotation,probsParrent);
 					}
 				}
 			}
