@@ -10,11 +10,11 @@ public class WP : MonoBehaviour {
 	public bool visibleforPlayer;
 
     [SerializeField] private bool activeForPlayer;
-    private MeshRenderer mR;
+    private MeshRenderer meshRenderer;
 	private void Awake () {
         targetForPlayer = GetComponentInChildren<WPShow>();
-		// Must be set before ActivateForPlayer, which uses mR.
-		mR = GetComponent<MeshRenderer> ();
+		// Must be set before ActivateForPlayer, which uses meshRenderer.
+		meshRenderer = GetComponent<MeshRenderer> ();
         ActivateForPlayer(false);
 
 		foreach (var item in childPosition)
@@ -41,6 +41,6 @@ public class WP : MonoBehaviour {
     {
         activeForPlayer = _activate;
 		// Rendering follows visibleforPlayer, not _activate.
-		mR.enabled = visibleforPlayer;
+		meshRenderer.enabled = visibleforPlayer;
     }
 }
