@@ -46,7 +46,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J01_FirstLaunchSeedsOnceAndALaterLaunchKeepsProgress()
+    public void FirstLaunchSeedsOnceAndALaterLaunchKeepsProgress()
     {
         var shop = Garage();
         Assert.Equal(new[] { 1, 1, -1, 2, 4 }, new[] { "helicopterbought_0", "levelOpened_0", "levelStars2", "upgrade_2_0", "upgrademax_2_0" }.Select(k => PlayerPrefs.GetInt(k)));
@@ -62,7 +62,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J02_ABuildWithoutAdsGrantsCoinsOnce()
+    public void ABuildWithoutAdsGrantsCoinsOnce()
     {
         AdsSettings.adsEnabled = false;
         Assert.Equal("6800", Garage().moneyText.text);
@@ -71,7 +71,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J03_BrowsingShowsPricesAndHidesTheEndButtons()
+    public void BrowsingShowsPricesAndHidesTheEndButtons()
     {
         var shop = Garage();
         shop.BTN_ChangeHelicopter(1);
@@ -85,7 +85,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J04_BuyingAVehicleTakesTheExactPriceAndShowsAnAdFromTheSecondOn()
+    public void BuyingAVehicleTakesTheExactPriceAndShowsAnAdFromTheSecondOn()
     {
         var shop = Garage();
         shop.GiveHimSomeMoney(2000);
@@ -106,7 +106,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J05_UpgradesRaiseTheLevelUntilTheCapShowsMax()
+    public void UpgradesRaiseTheLevelUntilTheCapShowsMax()
     {
         var shop = Garage();
         shop.GiveHimSomeMoney(400);
@@ -121,7 +121,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J06_SkinsAreBoughtOnceThenSelectedAndTheModelWearsThem()
+    public void SkinsAreBoughtOnceThenSelectedAndTheModelWearsThem()
     {
         var shop = Garage();
         shop.GiveHimSomeMoney(500);
@@ -153,7 +153,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J07_TrackCardsShowStarsBestTimeAndTheirWindow()
+    public void TrackCardsShowStarsBestTimeAndTheirWindow()
     {
         PlayerPrefs.SetInt("levelStars0", 2);
         PlayerPrefs.SetFloat("bestTimeOnLevel0", 61.5f);
@@ -168,7 +168,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J08_AnOpenTrackStartsItsRaceAndALockedOneDoesNot()
+    public void AnOpenTrackStartsItsRaceAndALockedOneDoesNot()
     {
         Garage();
         Assert.Null(Race(1));
@@ -179,7 +179,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J09_TheRaceIsSetUpFromTheMarkerAndTheWaypoints()
+    public void TheRaceIsSetUpFromTheMarkerAndTheWaypoints()
     {
         Garage();
         UnityEngine.Random.InitState(1);
@@ -207,7 +207,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_APassedCheckpointHidesAndOnlyACheckCounts()
+    public void APassedCheckpointHidesAndOnlyACheckCounts()
     {
         Garage();
         Race(0);
@@ -220,7 +220,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_TheCameraFollowsThePlayerUnlessPaused()
+    public void TheCameraFollowsThePlayerUnlessPaused()
     {
         var shop = Garage();
         shop.SetPause(true);
@@ -234,7 +234,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_J13_RewardsAreSavedAndLeavingTheShopShowsAnAd()
+    public void RewardsAreSavedAndLeavingTheShopShowsAnAd()
     {
         var shop = Garage();
         shop.GiveHimSomeMoney(250);
@@ -244,7 +244,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_TheRouteToTheNextWaypointIsDrawn()
+    public void TheRouteToTheNextWaypointIsDrawn()
     {
         Garage();
         Race(0);
@@ -255,7 +255,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_RandomHelpers()
+    public void RandomHelpers()
     {
         var items = new[] { "a", "b", "c", "d" };
         Assert.Contains(items.RandomItem(), items);
